@@ -1,0 +1,9 @@
+namespace Prireto.Common.Core.Interfaces;
+
+/// <summary>
+/// Key is a string identifier separate from any Id property.
+/// </summary>
+public interface IHasKey
+{
+    string Key { get; }
+}
