@@ -50,7 +50,7 @@ namespace Prireto.Common.Core.Extensions
 
             // Looks up the serializer with a null root name, so it expects the default root
             // produced for T.
-            var serializer = XmlSerializerCache.GetSerializer<T>(null);
+            var serializer = XmlSerializerCache.GetSerializer<T>((string?)null);
 
             using (var reader = new XmlNodeReader(element))
             {
