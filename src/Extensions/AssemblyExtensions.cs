@@ -104,9 +104,9 @@ public static class AssemblyExtensions
         // Load and filter types
         foreach (var assemblyFile in assemblyFiles)
         {
-            // LoadFile loads by path each call, so repeat calls can load the same file again. Any
-            // failing file aborts the whole scan.
-            var types = Assembly.LoadFile(assemblyFile)
+            // LoadFrom gives back an assembly already loaded from that path, so its types match
+            // baseType. Any failing file aborts the whole scan.
+            var types = Assembly.LoadFrom(assemblyFile)
                 .GetTypes()
                 .Where(baseType.IsAssignableFrom) // Works for both interfaces and base classes
                 .ToList();

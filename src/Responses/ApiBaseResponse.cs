@@ -60,9 +60,11 @@ public class ApiEmptyResponse : ApiBaseResponse<Array>
         Data = Array.Empty<byte>();
     }
 
+    [JsonPropertyName("message")]
     public override string Message => "No data available.";
     /// <summary>
     /// Status is 404 here, so an empty result is reported as not found rather than success.
     /// </summary>
+    [JsonPropertyName("status")]
     public override int Status => 404;
 }
