@@ -65,7 +65,7 @@ public class AssemblyTests
 
     private class Disposable : IDisposable
     {
-        protected int _protected;
+        protected int _protected = 1;
         private int _private;
         public void Dispose() => _private = _protected;
     }
