@@ -8,6 +8,7 @@ public class StringTests
     [Fact]
     public void StringsAreConvertedSplitAndRecased()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.Equal([1, 2, 3], "1, 2, x, 3".ToListOfInt());
         Assert.Equal(["a", "b", "c"], " a; b ;; c ".SplitAndTrimByDelimiter(";"));
         Assert.Equal(new KeyValuePair<string, string>("key", "value"), "key = value".ToKeyValuePairFromSplit("="));
