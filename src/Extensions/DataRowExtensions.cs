@@ -77,7 +77,7 @@ namespace Prireto.Common.Core.Extensions
         public static string GetStringSafe(this DataRow row, int columnIndex)
         {
             string result = string.Empty;
-            if (columnIndex < row.Table.Columns.Count)
+            if (columnIndex > -1 && columnIndex < row.Table.Columns.Count)
             {
                 if (!row.IsNull(columnIndex))
                 {
@@ -172,6 +172,11 @@ namespace Prireto.Common.Core.Extensions
             int index = row.Table.Columns.IndexOf(columnKey);
             if (index > -1 && !row.IsNull(columnKey))
             {
+                if (row[index] is DateTime dateValue)
+                {
+                    return dateValue;
+                }
+
                 string dateStr = row[index].ToString();
                 if (string.IsNullOrEmpty(dateStr))
                 {
@@ -195,7 +200,8 @@ namespace Prireto.Common.Core.Extensions
 
         /// <summary>
         /// DateTime.MinValue doubles as the "no value" marker for a missing column, DBNull or empty
-        /// text. TryParse resets result to MinValue on failure, and the fallback starts from that.
+        /// text. A DateTime cell is returned as stored; other cells are parsed from their text.
+        /// TryParse resets result to MinValue on failure, and the fallback starts from that.
         /// </summary>
         public static DateTime GetDateTime(this DataRow row, string columnKey)
         {
@@ -203,6 +209,11 @@ namespace Prireto.Common.Core.Extensions
             int index = row.Table.Columns.IndexOf(columnKey);
             if (index > -1 && !row.IsNull(columnKey))
             {
+                if (row[index] is DateTime dateValue)
+                {
+                    return dateValue;
+                }
+
                 string aValue = row[index].ToString();
                 if (DateTime.TryParse(aValue, out result))
                 {
@@ -583,7 +594,7 @@ namespace Prireto.Common.Core.Extensions
         }
 
         /// <summary>
-        /// Int64.MinValue marks "no value". The IsIntegerString check runs before long.Parse.
+        /// Int64.MinValue marks "no value". A long.TryParse check runs before long.Parse.
         /// </summary>
         public static long GetLong(DataRow row, string columnKey)
         {
@@ -592,7 +603,7 @@ namespace Prireto.Common.Core.Extensions
             if (index > -1 && !row.IsNull(columnKey))
             {
                 string aValue = row[index].ToString();
-                if (!string.IsNullOrEmpty(aValue) && StringExtensions.IsIntegerString(aValue))
+                if (!string.IsNullOrEmpty(aValue) && long.TryParse(aValue, out _))
                 {
                     result = long.Parse(aValue);
                 }
@@ -744,9 +755,9 @@ namespace Prireto.Common.Core.Extensions
         }
 
         /// <summary>
-        /// DbType values that only break return null. Every integer-like type, including Int64,
-        /// UInt64 and Single, is read through GetInteger and returned as a boxed int. Values
-        /// outside the int range or with a fraction therefore come back as Int32.MinValue.
+        /// DbType values that only break return null. Int64, UInt32 and UInt64 are read through
+        /// GetLong as a boxed long, Single through GetDouble as a boxed double, and the other
+        /// integer-like types through GetInteger as a boxed int.
         /// </summary>
         public static object GetRowValue(this DataRow row, string columnName, DbType dbType)
         {
@@ -785,7 +796,7 @@ namespace Prireto.Common.Core.Extensions
                     result = row.GetInteger(columnName);
                     break;
                 case DbType.Int64:
-                    result = row.GetInteger(columnName);
+                    result = GetLong(row, columnName);
                     break;
                 case DbType.Object:
                     break;
@@ -793,7 +804,7 @@ namespace Prireto.Common.Core.Extensions
                     result = row.GetInteger(columnName);
                     break;
                 case DbType.Single:
-                    result = row.GetInteger(columnName);
+                    result = row.GetDouble(columnName);
                     break;
                 case DbType.String:
                     result = row.GetString(columnName);
@@ -804,10 +815,10 @@ namespace Prireto.Common.Core.Extensions
                     result = row.GetInteger(columnName);
                     break;
                 case DbType.UInt32:
-                    result = row.GetInteger(columnName);
+                    result = GetLong(row, columnName);
                     break;
                 case DbType.UInt64:
-                    result = row.GetInteger(columnName);
+                    result = GetLong(row, columnName);
                     break;
                 case DbType.VarNumeric:
                     break;

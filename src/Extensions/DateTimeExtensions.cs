@@ -647,9 +647,9 @@ public static class DateTimeExtensions
 
     public static DateTime GetFirstDayOfFourWeeklyPeriod(this DateTime date)
     {
-        // Starts from the Sunday that begins the week, while GetFourWeeklyNumber uses Monday
-        // weeks, so the Sunday already counts in the previous Monday-based week.
-        var workDate = date.BeginOfWeek();
+        // Starts from the Monday that begins the week, matching the Monday weeks of
+        // GetFourWeeklyNumber.
+        var workDate = date.BeginOfWeek(DayOfWeek.Monday);
         var fourWeeklyNumber = workDate.GetFourWeeklyNumber();
 
         var testDate = workDate.AddDays(-7);
@@ -775,8 +775,7 @@ public static class DateTimeExtensions
             return DateTime.MinValue.ToISODateString();
         }
 
-        // Uses the current culture's calendar; only the digits are fixed.
-        return date.Value.ToString("yyyyMMdd");
+        return date.Value.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -785,7 +784,7 @@ public static class DateTimeExtensions
     /// <returns>ISO string value</returns>
     public static string ToISODateString(this DateTime date)
     {
-        return date.ToString("yyyyMMdd");
+        return date.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -804,7 +803,7 @@ public static class DateTimeExtensions
     public static string ToISODateTimeString(this DateTime date)
     {
         // The trailing Z is written literally and the time is not converted to UTC.
-        return date.ToString("yyyy-MM-ddTHH:mm:ssZ");
+        return date.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -813,7 +812,7 @@ public static class DateTimeExtensions
     /// <returns>ISO string value</returns>
     public static string ToShortISODateTimeString(this DateTime date)
     {
-        return date.ToString("yyyyMMddTHH:mm");
+        return date.ToString("yyyyMMddTHH:mm", CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -824,14 +823,11 @@ public static class DateTimeExtensions
     {
         if (date == null)
         {
-            // A null value goes through the non-nullable overload, which uses a different layout
-            // than the value branch below.
+            // A null value is written as DateTime.MinValue, in the same layout as a value.
             return DateTime.MinValue.ToISODateTimeString();
         }
 
-        // This layout differs from the non-nullable overload: no separators and milliseconds
-        // added.
-        return date.Value.ToString("yyyyMMddTHH:mm:ssfff");
+        return date.Value.ToISODateTimeString();
     }
 
     /// <summary>
@@ -841,7 +837,7 @@ public static class DateTimeExtensions
     public static string ToISO8601DateTimeString(this DateTime date)
     {
         // The offset is written literally; the value is not shifted to UTC.
-        return date.ToString("yyyy-MM-ddTHH:mm:ss+00:00");
+        return date.ToString("yyyy-MM-ddTHH:mm:ss+00:00", CultureInfo.InvariantCulture);
     }
 
     /// <summary>

@@ -20,11 +20,11 @@ public static class DecimalExtensions
         if (value.IsInteger())
         {
             // Integers are written without decimals, so 2.00m becomes "2" and 2.5m becomes "2.50".
-            // The format uses the current culture's decimal separator.
-            return $"{value:F0}"; // 0 Precision string 
+            // The invariant culture keeps the decimal point whatever the current culture.
+            return FormattableString.Invariant($"{value:F0}"); // 0 Precision string 
         }
 
-        return $"{value:F2}"; // 2 Precision string  
+        return FormattableString.Invariant($"{value:F2}"); // 2 Precision string  
     }
     
     /// <summary>

@@ -43,7 +43,7 @@ public static class EnumUtils
         // is sorted by underlying value. An enum with no members throws.
         if (zero != null && enumType.IsEnumDefined(zero))
         {
-            return zero;
+            return Enum.ToObject(enumType, zero);
         }
 
         return enumType.GetEnumValues().GetValue(0);

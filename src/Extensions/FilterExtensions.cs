@@ -47,9 +47,9 @@ public static class FilterExtensions
             var expr = GetPropertyExpression(param, sort.Field);
             var lambda = Expression.Lambda(expr, param);
 
-            // The first entry starts the ordering and later ones refine it, so list order is sort
-            // priority.
-            var methodName = i == 0
+            // The first applied entry starts the ordering and later ones refine it, so list order
+            // is sort priority.
+            var methodName = orderedQuery == null
                 ? (sort.Descending ? "OrderByDescending" : "OrderBy")
                 : (sort.Descending ? "ThenByDescending" : "ThenBy");
 
@@ -174,21 +174,22 @@ public static class FilterExtensions
     }
 
     /// <summary>
-    /// Items are converted with Convert.ChangeType, which throws if one cannot become the property
-    /// type. A null, a string or a non-enumerable value leaves the list empty, so In matches no
-    /// rows and NotIn matches every row.
+    /// Items are converted to the property type (the underlying type of a nullable, an enum by
+    /// its value), which throws if one cannot become it. A null, a string or a non-enumerable
+    /// value leaves the list empty, so In matches no rows and NotIn matches every row.
     /// </summary>
     private static Expression CreateInExpression(Expression property, object? value)
     {
         // Convert the value to an enumerable and check if the property is contained within it
         var propertyType = property.Type;
+        var itemType = Nullable.GetUnderlyingType(propertyType) ?? propertyType;
         var enumerable = Activator.CreateInstance(typeof(List<>).MakeGenericType(propertyType)) as IList;
         
         if (value is IEnumerable values && value is not string)
         {
             foreach (var val in values)
             {
-                enumerable?.Add(Convert.ChangeType(val, propertyType));
+                enumerable?.Add(itemType.IsEnum ? Enum.ToObject(itemType, val) : Convert.ChangeType(val, itemType));
             }
         }
 

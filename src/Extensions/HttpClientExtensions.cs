@@ -53,7 +53,7 @@ public static class HttpClientExtensions
         {
             // ResponseHeadersRead returns once headers arrive, so the body is read as a stream
             // below.
-            var response = await httpClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
+            using var response = await httpClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
             
             if (!response.IsSuccessStatusCode)
                 return Response<T>.Error("Http get not success");

@@ -16,13 +16,13 @@ public static class JsonElementExtensions
     }
 
     /// <summary>
-    /// A missing property gives "0". A JSON number throws, since GetString only reads strings.
+    /// A missing property gives "0". A JSON number gives its text, a JSON string its value.
     /// </summary>
     public static string? GetIntegerString(this JsonElement source, string propertyName)
     {
         if (!source.TryGetProperty(propertyName, out JsonElement property))
             return "0";
 
-        return property.GetString();
+        return property.ValueKind == JsonValueKind.Number ? property.GetRawText() : property.GetString();
     }
 }

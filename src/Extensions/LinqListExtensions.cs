@@ -7,13 +7,13 @@ namespace Prireto.Common.Core.Extensions;
 public static class LinqListExtensions
 {
     /// <summary>
-    /// Keeps the first element per key. The set lives across enumerations, so a second pass yields
-    /// nothing.
+    /// Keeps the first element per key. Each enumeration starts with a new set.
     /// </summary>
     public static IEnumerable<TSource> DistinctBy<TSource, TKey>(this IEnumerable<TSource> source,
         Func<TSource, TKey> keySelector)
     {
         HashSet<TKey> seenKeys = new HashSet<TKey>();
-        return source.Where(element => seenKeys.Add(keySelector(element)));
+        foreach (var element in source.Where(element => seenKeys.Add(keySelector(element))))
+            yield return element;
     }
 }

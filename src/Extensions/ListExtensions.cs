@@ -132,14 +132,13 @@ namespace Prireto.Common.Core.Extensions
       // https://stackoverflow.com/questions/9976616/sorting-a-generic-list-by-strings-with-numbers
 
       var orderedList = thisList
-      .OrderBy(s => int.TryParse(selector(s), out var value)) // (2) Boolean
+      .OrderBy(s => !int.TryParse(selector(s), out var value)) // (2) Boolean
       .ThenBy(s => int.TryParse(selector(s), out var value) == true ? value : int.MaxValue) // (2) Boolean / (3) Numbers
       .ThenBy(s => int.TryParse(selector(s), out var value) == false ? selector(s) : "", System.StringComparer.OrdinalIgnoreCase) // (2) Boolean / (4) Text
       .ToList();
 
-      // Order is: non-numeric text first (TryParse false sorts before true), then numbers
-      // ascending; text is compared case-insensitively. E.g. "b","10","A","2" gives
-      // "A","b","2","10".
+      // Order is: numbers first, ascending (a parsed number sorts before text), then non-numeric
+      // text compared case-insensitively. E.g. "b","10","A","2" gives "2","10","A","b".
       return orderedList;
     }
 

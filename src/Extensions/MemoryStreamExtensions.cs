@@ -26,8 +26,8 @@ namespace Prireto.Common.Core.Extensions
         // Rewinds so text written before the call is read from the start.
         stream.Position = 0;
 
-        // Disposing the reader also closes the stream, so it cannot be used afterwards.
-        using (var reader = new StreamReader(stream, Encoding.UTF8))
+        // The reader leaves the stream open, so the caller can use it afterwards.
+        using (var reader = new StreamReader(stream, Encoding.UTF8, true, -1, true))
         {
           return reader.ReadToEnd();
         }

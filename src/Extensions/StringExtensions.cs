@@ -288,9 +288,7 @@ namespace Prireto.Common.Core.Extensions
     /// <returns></returns>
     public static long ToLong(this string value, long defaultValue = 0)
     {
-      // IsIntegerString parses as Int32, so values beyond int range return the default even though
-      // they fit a long.
-      if (IsIntegerString(value))
+      if (!string.IsNullOrEmpty(value))
       {
         var result = defaultValue;
         if (long.TryParse(value, out result))
@@ -310,8 +308,7 @@ namespace Prireto.Common.Core.Extensions
     /// <returns></returns>
     public static long? ToNullableLong(this string value, long? defaultValue = null)
     {
-      // Same Int32 pre-check as ToLong: "3000000000" returns the default.
-      if (IsIntegerString(value))
+      if (!string.IsNullOrEmpty(value))
       {
         if (long.TryParse(value, out var result))
         {
@@ -329,7 +326,8 @@ namespace Prireto.Common.Core.Extensions
     /// <returns></returns>
     public static TimeOnly ToTime(this string value)
     {
-      // Requires exactly "H:m:s"; fewer than three parts throws IndexOutOfRange.
+      // Reads "H:m:s" or "H:m", where missing seconds count as 0; a value without ':' throws
+      // IndexOutOfRange.
       if (string.IsNullOrEmpty(value) || value.Equals(@"\0"))
       {
         return TimeOnly.MinValue;
@@ -338,7 +336,7 @@ namespace Prireto.Common.Core.Extensions
       var values = value.Split(':');
       var hours = values[0].ToInteger();
       var minutes = values[1].ToInteger();
-      var seconds = values[2].ToInteger();
+      var seconds = values.Length > 2 ? values[2].ToInteger() : 0;
 
       // Hours of 24 or more wrap around to the start of the day
       if (hours >= 24)
@@ -752,10 +750,8 @@ namespace Prireto.Common.Core.Extensions
 
       try
       {
-        // TryParse does not throw on bad text, so an unparseable string yields DateTime.MinValue
-        // rather than null.
-        DateTime.TryParse(dateTimeStr, CultureInfo.InvariantCulture, out var resultDateTime);
-        result = resultDateTime;
+        // Parse throws FormatException on bad text, which gives null below.
+        result = DateTime.Parse(dateTimeStr, CultureInfo.InvariantCulture);
       }
       catch (FormatException f)
       {
@@ -778,13 +774,6 @@ namespace Prireto.Common.Core.Extensions
       DateTime? result = null;
 
       if (string.IsNullOrEmpty(dateTimeStr))
-      {
-        return result;
-      }
-
-      // Cheap length check skips parsing when text cannot fit the format; formats with
-      // variable-width fields are rejected too.
-      if (dateTimeStr.Length != format.Length)
       {
         return result;
       }

@@ -115,7 +115,8 @@ namespace Prireto.Common.Core.Extensions
       {
         Random generator = new Random();
 
-        // Drains the input list, which is empty afterwards.
+        // Drains a copy, so the caller's list keeps its items.
+        input = new List<string>(input);
         while (input.Count > 0)
         {
           int index = generator.Next(input.Count);

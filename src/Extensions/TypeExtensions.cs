@@ -60,9 +60,8 @@ namespace Prireto.Common.Core.Extensions
         {
             if (thisType.FullName != null)
             {
-                // Removes every "." + Name occurrence, not only the trailing one. For a nested
-                // type, FullName joins with "+", so the text may not be removed at all.
-                return thisType.FullName.Replace("." + thisType.Name, "");
+                // A type in the global namespace has none and yields an empty string.
+                return thisType.Namespace ?? string.Empty;
             }
             // Types without a FullName, such as open generic parameters, yield an empty string.
             return string.Empty;

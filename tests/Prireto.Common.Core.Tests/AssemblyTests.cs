@@ -49,6 +49,7 @@ public class AssemblyTests
         Assert.Equal([typeof(IKeyed)], typeof(Keyed).GetClassLevelInterfaces());
         Assert.Throws<NotSupportedException>(() => typeof(int).GetClassLevelInterfaces());
         Assert.Equal("Prireto.Common.Core.Tests", typeof(AssemblyTests).GetNamespace());
+        Assert.Equal("Prireto.Common.Core.Tests", typeof(Keyed).GetNamespace());
         Assert.Equal("Prireto.Common.Core", typeof(Period).GetAssemblyName());
         Assert.True(typeof(int?).IsNullable());
         Assert.False(typeof(int).IsNullable());

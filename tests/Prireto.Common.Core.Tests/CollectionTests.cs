@@ -44,6 +44,7 @@ public class CollectionTests
     {
         var distinct = LinqListExtensions.DistinctBy(new[] { "apple", "avocado", "banana" }, s => s[0]);
         Assert.Equal(["apple", "banana"], distinct);
+        Assert.Equal(2, distinct.Count());
 
         Func<int, bool> isEven = i => i % 2 == 0;
         Assert.True(isEven.Not()(3));

@@ -24,8 +24,9 @@ public class DataTests
         table.Columns.Add("State", typeof(string));
         table.Columns.Add("Ratio", typeof(double));
         table.Columns.Add("Text", typeof(string));
-        table.Rows.Add("Apple", 3, 1.25m, new DateTime(2024, 5, 1, 13, 45, 0), "C", 0.5, "12.5");
-        table.Rows.Add("NULL", DBNull.Value, DBNull.Value, DBNull.Value, "active", DBNull.Value, "abc");
+        table.Columns.Add("Big", typeof(long));
+        table.Rows.Add("Apple", 3, 1.25m, new DateTime(2024, 5, 1, 13, 45, 0), "C", 0.5, "12.5", 3000000000L);
+        table.Rows.Add("NULL", DBNull.Value, DBNull.Value, DBNull.Value, "active", DBNull.Value, "abc", DBNull.Value);
         return table;
     }
 
@@ -45,7 +46,8 @@ public class DataTests
         Assert.Equal(State.Active, rows[1].GetEnum<State>("State"));
         Assert.Equal(0.5m, rows[0].GetNullableDecimal("Ratio"));
         Assert.Equal(DbType.Decimal, rows[0].GetDbType("Amount"));
-        Assert.Equal(3, rows[0].GetRowValue("Count", DbType.Int64));
+        Assert.Equal(3000000000L, rows[0].GetRowValue("Big", DbType.Int64));
+        Assert.Equal(0.5, rows[0].GetRowValue("Ratio", DbType.Single));
 
         using var dataReader = table.CreateDataReader();
         Assert.True(dataReader.Read());
@@ -79,6 +81,7 @@ public class DataTests
         Assert.Null(row.GetNullableLong("Text"));
         Assert.False(row.GetBoolean("Missing"));
         Assert.Equal(DbType.String, row.GetDbType("Missing"));
+        Assert.Equal((State)0, row.GetEnum<State>("Missing"));
 
         using var dataReader = CreateTable().CreateDataReader();
         dataReader.Read();
@@ -96,7 +99,7 @@ public class DataTests
     }
 
     [Fact]
-    public void ListsBecomeTablesAndSortNumbersLast()
+    public void ListsBecomeTablesAndSortNumbersFirst()
     {
         var table = new List<Item> { new() { Name = "a", Count = 2 }, new() { Name = "b" } }.ToDataTable();
         Assert.Equal(["Name", "Count"], table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
@@ -111,7 +114,7 @@ public class DataTests
 
         var sorted = new List<Item> { new() { Name = "b" }, new() { Name = "10" }, new() { Name = "A" }, new() { Name = "2" } }
             .OrderByNumberFirst(i => i.Name);
-        Assert.Equal(["A", "b", "2", "10"], sorted.Select(i => i.Name));
+        Assert.Equal(["2", "10", "A", "b"], sorted.Select(i => i.Name));
 
         var set = new DataSet();
         set.Tables.Add(table);

@@ -30,6 +30,10 @@ public class DateTests
         Assert.Equal("2024-08-14T09:05:07", date.ToSimpleIsoString());
         Assert.Equal("20240814T09_05", date.GetDateTimeString());
         Assert.Equal("00010101", ((DateTime?)null).ToISODateString());
+        Assert.Equal("2024-08-14T09:05:07Z", ((DateTime?)date).ToISODateTimeString());
+
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        Assert.Equal("20240814", date.ToISODateString());
     }
 
     [Fact]
@@ -57,6 +61,8 @@ public class DateTests
 
         Assert.Equal(53, new DateTime(2021, 1, 3).GetWeekNumber(DayOfWeek.Monday));
         Assert.Equal(2, new DateTime(2024, 2, 1).GetFourWeeklyNumber());
+        Assert.Equal(new DateTime(2024, 1, 29), new DateTime(2024, 1, 29).GetFirstDayOfFourWeeklyPeriod());
+        Assert.Equal(new DateTime(2024, 1, 29), new DateTime(2024, 2, 11).GetFirstDayOfFourWeeklyPeriod());
         Assert.Equal(2, new DateTime(2024, 1, 15).GetBiWeeklyNumber());
         Assert.Equal(4, DateTimeExtensions.GetQuarterlyNumber(new DateTime(2024, 11, 1)));
         Assert.Equal(new DateTime(2024, 1, 1), new DateTime(2024, 1, 5).GetFirstMondayOfYear());

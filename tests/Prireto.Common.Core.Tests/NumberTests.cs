@@ -48,5 +48,8 @@ public class NumberTests
         Assert.Equal(-1L, ulong.MaxValue.UnsignedLongToSignedLong());
         Assert.Equal(0m, ((double?)null).ToDecimal());
         Assert.Equal(2, 2.5m.ToInteger());
+
+        CultureInfo.CurrentCulture = new CultureInfo("nl-NL");
+        Assert.Equal("2.50", 2.5m.ToJsonString());
     }
 }

@@ -13,6 +13,7 @@ public class QueryTests
         public string LastName { get; set; } = "";
         public int Age { get; set; }
         public string? Email { get; set; }
+        public DayOfWeek? Day { get; set; }
     }
 
     private sealed class PeopleContext(DbContextOptions<PeopleContext> options) : DbContext(options)
@@ -25,9 +26,9 @@ public class QueryTests
         var options = new DbContextOptionsBuilder<PeopleContext>().UseInMemoryDatabase(Guid.NewGuid().ToString()).Options;
         var context = new PeopleContext(options);
         context.People.AddRange(
-            new Person { Id = 1, FirstName = "Anna", LastName = "Smit", Age = 34, Email = "anna@example.org" },
+            new Person { Id = 1, FirstName = "Anna", LastName = "Smit", Age = 34, Email = "anna@example.org", Day = DayOfWeek.Monday },
             new Person { Id = 2, FirstName = "Hans", LastName = "Bakker", Age = 51 },
-            new Person { Id = 3, FirstName = "Jan", LastName = "Smit", Age = 29, Email = "jan@example.org" },
+            new Person { Id = 3, FirstName = "Jan", LastName = "Smit", Age = 29, Email = "jan@example.org", Day = DayOfWeek.Friday },
             new Person { Id = 4, FirstName = "Daan", LastName = "Bakker", Age = 40, Email = "daan@example.com" },
             new Person { Id = 5, FirstName = "Johan", LastName = "Visser", Age = 62 },
             new Person { Id = 6, FirstName = "Stan", LastName = "Smit", Age = 45, Email = "stan@example.org" });
@@ -88,6 +89,7 @@ public class QueryTests
         Assert.Equal([2, 5], Ids("Email", FilterOperator.IsNull, ""));
         Assert.Equal(4, Ids("Email", FilterOperator.IsNotNull, "").Length);
         Assert.Empty(Ids("Id", FilterOperator.In, "1"));
+        Assert.Equal([3], Ids("Day", FilterOperator.In, new[] { DayOfWeek.Friday }));
     }
 
     [Fact]
@@ -101,6 +103,7 @@ public class QueryTests
         Assert.Throws<NotSupportedException>(() => query.ApplyFilters([new FilterCriteria { Field = "Age", Operator = (FilterOperator)99, Value = 1 }]));
         Assert.Same(query, query.ApplyFilters(null));
         Assert.Same(query, query.ApplySorting([new SortParam { Field = " " }]));
+        Assert.Equal(5, query.ApplySorting([new SortParam { Field = " " }, new SortParam { Field = "Age", Descending = true }]).First().Id);
     }
 
     [Fact]

@@ -18,6 +18,9 @@ public class StringTests
         Assert.True(" on ".ToBoolean());
         Assert.False("maybe".ToBoolean());
         Assert.Equal(new TimeOnly(1, 10, 0), "25:10:00".ToTime());
+        Assert.Equal(new TimeOnly(10, 30, 0), "10:30".ToTime());
+        Assert.Equal(3000000000L, "3000000000".ToLong());
+        Assert.Equal(3000000000L, "3000000000".ToNullableLong());
 
         Assert.Equal("http_request_id", "HTTPRequestId".ToSnakeCase());
         Assert.Equal("orderLine", "order_line".FromSnakeCaseToCamelCase());
@@ -65,8 +68,9 @@ public class StringTests
         Assert.Equal(DateTime.Today, "05/03/2024".ConvertIsoToDateTime());
         Assert.Equal(new DateTime(2024, 3, 5), "05-03-2024".ConvertToNullableDateTime("dd-MM-yyyy"));
         Assert.Null("5-3-2024".ConvertToNullableDateTime("dd-MM-yyyy"));
+        Assert.Equal(new DateTime(2024, 3, 5), "5-3-2024".ConvertToNullableDateTime("d-M-yyyy"));
         Assert.Null("xx-03-2024".ConvertToNullableDateTime("dd-MM-yyyy"));
-        Assert.Equal(DateTime.MinValue, "bad".ConvertToNullableDateTime());
+        Assert.Null("bad".ConvertToNullableDateTime());
         Assert.Equal(new DateOnly(2026, 12, 14), "14-12-2026".ToDateOnlyWithFormat("dd-MM-yyyy"));
         Assert.Null("".ToNullableDateOnlyWithFormat("dd-MM-yyyy"));
         Assert.Throws<FormatException>(() => "2026-12-14".ToNullableDateOnlyWithFormat("dd-MM-yyyy"));
@@ -104,7 +108,9 @@ public class StringTests
         Assert.Equal(["b", "a", "c"], list.Clone());
         Assert.Equal(["ab"], new List<string> { "AB" }.ToCamelCase());
 
-        var shuffled = list.Clone().RandomizeList();
+        var shuffled = list.RandomizeList();
         Assert.Equal(["a", "b", "c"], shuffled.Order());
+        Assert.Equal(["b", "a", "c"], list);
+        Assert.Equal(2, new[] { "x", "y" }.RandomizeList().Count);
     }
 }
