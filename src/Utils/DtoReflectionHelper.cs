@@ -285,7 +285,8 @@ public static class DtoReflectionHelper
                 propInfo = objType.GetProperty(sourcePropertyInfo.Name, BindingFlags.Instance | BindingFlags.Public);
                 if (propInfo != null)
                 {
-                    propInfo.SetValue(copy, sourcePropertyInfo.GetValue(source));
+                    var value = sourcePropertyInfo.GetValue(source);
+                    propInfo.SetValue(copy, setKindUtc && value is DateTime dateTime ? dateTime.SetKindUtc() : value);
                 }
             }
             catch (ArgumentException argEx)

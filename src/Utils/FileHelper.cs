@@ -355,9 +355,7 @@ public static class FileHelper
             }
             catch (Exception ex)
             {
-                // The doubled braces write a literal "{directory}". dir is then bound to the next
-                // placeholder, so the values are offset.
-                Logger.Error(ex, "ClearOldDirectoryContent -> directory = {{directory}} -> extension = {extension} -> fileName = {fileName}", dir, extension, file.FullName);
+                Logger.Error(ex, "ClearOldDirectoryContent -> directory = {directory} -> extension = {extension} -> fileName = {fileName}", dir, extension, file.FullName);
                 throw;
             }
 
@@ -417,9 +415,8 @@ public static class FileHelper
         var fi = new FileInfo(fileName);
         var result = fi.Name;
         var extension = fi.Extension;
-        // Replace removes every occurrence of the extension, not only the last. For example,
-        // "a.txt.txt" becomes "a".
-        result = result.Replace(extension, "");
+        // Only the trailing extension is removed, so "a.txt.txt" becomes "a.txt".
+        result = result.Substring(0, result.Length - extension.Length);
         return result;
     }
 

@@ -34,7 +34,7 @@ public class JsonDynamicPropertyHelper
                 else if (property.Name == propertyName)
                 {
                     return property.Value.ValueKind != JsonValueKind.String
-                        ? property.Value.ToString() ?? string.Empty
+                        ? (property.Value.ValueKind == JsonValueKind.Null ? string.Empty : property.Value.GetRawText())
                         : property.Value.GetString() ?? string.Empty;
                 }
             }

@@ -133,9 +133,9 @@ namespace Prireto.Common.Core.Utils
             }
 
             var type = value.GetType();
-            // Types without public properties are written as ToString(), which uses the current
-            // culture for numbers and dates.
-            if (type.GetProperties().Length == 0)
+            // Types without public properties and formattable values such as DateTime are written
+            // as ToString(), which uses the current culture for numbers and dates.
+            if (type.GetProperties().Length == 0 || value is IFormattable)
             {
                 // For simple types like int, DateTime, etc.
                 element.InnerText = value.ToString();

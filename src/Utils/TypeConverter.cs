@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 
@@ -56,9 +57,9 @@ namespace Prireto.Common.Core.Utils
             if (name == null)
             {
                 // Cast<int> only works for int-backed enums. When nothing matches, the result is
-                // 0, not defaultValue.
-                var intValue = Enum.GetValues(enumType).Cast<int>().FirstOrDefault(n => n.ToString() == value);
-                return Enum.ToObject(enumType, intValue);
+                // defaultValue.
+                var intValue = Enum.GetValues(enumType).Cast<int>().Select(n => (int?)n).FirstOrDefault(n => n.ToString() == value);
+                return intValue == null ? defaultValue : Enum.ToObject(enumType, intValue);
             }
 
             return Enum.Parse(enumType, name);
@@ -166,9 +167,8 @@ namespace Prireto.Common.Core.Utils
 
         public static object CharToEnum(Type enumType, char value)
         {
-            // GetFields also returns the instance value__ field, whose first character can match
-            // too.
-            var fieldInfos = enumType.GetFields();
+            // Only the static fields are the members; the instance value__ field is left out.
+            var fieldInfos = enumType.GetFields(BindingFlags.Public | BindingFlags.Static);
             foreach (var fi in fieldInfos)
             {
                 // Match is case-sensitive, and the first member in declaration order wins when
@@ -185,8 +185,8 @@ namespace Prireto.Common.Core.Utils
         public static TEnum CharToEnum<TEnum>(char value) where TEnum : struct, Enum
         {
             _ = EnumUtils.GetDefaultValue<TEnum>();
-            // Same value__ caveat as above; a '_' matches value__ and Enum.Parse then throws.
-            var fieldInfos = typeof(TEnum).GetFields();
+            // Members only, as above.
+            var fieldInfos = typeof(TEnum).GetFields(BindingFlags.Public | BindingFlags.Static);
             foreach (var field in fieldInfos)
             {
                 var firstChar = field.Name[0];
@@ -721,9 +721,9 @@ namespace Prireto.Common.Core.Utils
 
                 if (isoDateTime.Length >= 19)
                 {
-                    // Milliseconds are always the last three characters, so any zone suffix breaks
-                    // this and the result stays MinValue.
-                    millisecondi = int.Parse(isoDateTime.Substring(isoDateTime.Length - 3, 3));
+                    // The fraction after the seconds is read as decimal seconds, whatever its number
+                    // of digits; any zone suffix breaks this and the result stays MinValue.
+                    millisecondi = (int)(decimal.Parse("0" + isoDateTime.Substring(17), CultureInfo.InvariantCulture) * 1000);
                 }
 
                 // Any parse or range error leaves MinValue, the failure sentinel used by

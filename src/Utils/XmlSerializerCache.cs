@@ -10,8 +10,9 @@ namespace Prireto.Common.Core.Utils;
 public static class XmlSerializerCache
 {
     /// <summary>
-    /// Keyed by type plus root element name, so the same type serialized under different roots gets
-    /// a separate serializer. A null root name is its own key, distinct from any named root.
+    /// Keyed by type plus root element name (with its namespace as "{namespace}name"), so the same
+    /// type serialized under different roots gets a separate serializer. A null root name is its
+    /// own key, distinct from any named root.
     /// </summary>
     private static readonly ConcurrentDictionary<(Type, string?), XmlSerializer>
         _cache = new();
@@ -29,9 +30,9 @@ public static class XmlSerializerCache
 
     public static XmlSerializer GetSerializer(Type type, XmlRootAttribute root)
     {
-        // Only the element name goes into the key, so two root attributes with the same name but
-        // different namespaces share whichever serializer was cached first.
-        var key = (type, root.ElementName);
+        // The namespace goes into the key, so roots that differ only by namespace get their own
+        // serializer; a root without one shares the key of the plain name.
+        var key = (type, root.Namespace == null ? root.ElementName : $"{{{root.Namespace}}}{root.ElementName}");
         // This lambda captures root, so the stored serializer carries the attribute of the first
         // caller for that key.
         return _cache.GetOrAdd(key, k =>

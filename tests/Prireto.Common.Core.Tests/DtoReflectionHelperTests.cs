@@ -36,6 +36,7 @@ public class DtoReflectionHelperTests
         Assert.Equal(created, entity.CreateDate);
         Assert.Null(entity.Note);
         Assert.Equal("Seven", DtoReflectionHelper.ToDataTransferObject<EntityDto>(entity).Name);
+        Assert.Equal(DateTimeKind.Utc, DtoReflectionHelper.ToDataTransferObject<EntityDto>(entity, true).CreateDate.Kind);
     }
 
     [Fact]

@@ -56,7 +56,7 @@ public class JsonTests
         item.GetObjectWithoutEmptyProperties();
         Assert.Equal(["Name", "kept", "list"], item.Properties().Select(p => p.Name));
 
-        using var document = new JsonWithDocument("{\"id\":\"7\",\"n\":null,\"owner\":{\"tags\":[{\"code\":\"\"},{\"code\":42}]}}");
+        using var document = new JsonWithDocument("{\"id\":\"7\",\"n\":null,\"ok\":true,\"owner\":{\"tags\":[{\"code\":\"\"},{\"code\":42}]}}");
         var root = document.Document.RootElement;
         Assert.Equal("7", root.GetString("id"));
         Assert.Equal(string.Empty, root.GetString("missing"));
@@ -64,6 +64,7 @@ public class JsonTests
         Assert.Equal("0", root.GetIntegerString("missing"));
         Assert.Equal("42", JsonDynamicPropertyHelper.ExtractNameProperties(root, "code"));
         Assert.Equal(string.Empty, JsonDynamicPropertyHelper.ExtractNameProperties(root, "Code"));
+        Assert.Equal("true", JsonDynamicPropertyHelper.ExtractNameProperties(root, "ok"));
         Assert.Null(new JsonWithDocument(" ").Document);
     }
 }

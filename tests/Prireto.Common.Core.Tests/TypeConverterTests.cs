@@ -39,7 +39,7 @@ public class TypeConverterTests
         Assert.Throws<ArgumentException>(() => TypeConverter.StringToEnum<Status>("nope"));
         Assert.Equal(Status.Busy, TypeConverter.DescriptionStringToEnum("In progress", Status.Done));
         Assert.Equal(Status.Done, TypeConverter.StringToEnum(typeof(Status), "2"));
-        Assert.Equal(0, (int)TypeConverter.StringToEnum(typeof(Status), "9"));
+        Assert.Equal(Status.Failed, TypeConverter.StringToEnum(typeof(Status), "9", Status.Failed));
         Assert.Equal(Status.Busy, TypeConverter.GetDefaultEnumValue<Status>());
         Assert.Equal(Status.Failed, TypeConverter.CharToEnum<Status>('F'));
         Assert.Equal(Status.Done, TypeConverter.CharToEnum(typeof(Status), "Xyz", Status.Done));
@@ -56,6 +56,7 @@ public class TypeConverterTests
         Assert.Null(TypeConverter.StringToNullableBool(""));
         Assert.Equal(new DateTime(2024, 1, 15, 10, 30, 45, 123), TypeConverter.ISOStringToNullableDate("2024-01-15T10:30:45.123"));
         Assert.Null(TypeConverter.ISOStringToNullableDate("2024-13-45"));
+        Assert.Equal(new DateTime(2024, 1, 15, 10, 30, 45, 120), TypeConverter.ISOStringToNullableDate("2024-01-15T10:30:45.12"));
     }
 
     [Fact]

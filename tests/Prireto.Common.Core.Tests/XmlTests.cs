@@ -48,6 +48,12 @@ public class XmlTests
         Assert.Equal("Emma", MTXmlConvert.DeserializeXmlObject<Book>(memory).Title);
         Assert.Null(MTXmlConvert.SerializeXmlObject<Book?>(null));
         Assert.Same(XmlSerializerCache.GetSerializer<Book>("Novel"), XmlSerializerCache.GetSerializer(typeof(Book), "Novel"));
+
+        foreach (var ns in new[] { "urn:a", "urn:b" })
+        {
+            using var namespaced = new MemoryStream(Encoding.UTF8.GetBytes($"<Book xmlns=\"{ns}\"><Title>{ns}</Title></Book>"));
+            Assert.Equal(ns, MTXmlConvert.DeserializeXmlObject<Book>(namespaced).Title);
+        }
     }
 
     [Fact]
@@ -58,5 +64,6 @@ public class XmlTests
         Assert.Equal(["Title", "Pages", "Authors"], elements.Select(e => e.Name));
         Assert.Equal("412", elements[1].InnerText);
         Assert.Equal(2, elements[2].SelectNodes("item")!.Count);
+        Assert.Equal(new DateTime(2024, 5, 1).ToString(), MTXmlConvert.ToXmlElements(new { When = new DateTime(2024, 5, 1) })[0].InnerText);
     }
 }
