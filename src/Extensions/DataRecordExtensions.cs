@@ -176,8 +176,7 @@ public static class DataRecordExtensions
         catch (IndexOutOfRangeException)
         {
             // A missing column yields null, the same as a null value.
-            int? nullString = null;
-            return nullString;
+            return null;
         }
         catch (Exception e)
         {
@@ -248,8 +247,7 @@ public static class DataRecordExtensions
         }
         catch (IndexOutOfRangeException)
         {
-            double? nullString = null;
-            return nullString;
+            return null;
         }
         catch (Exception e)
         {

@@ -380,25 +380,25 @@ namespace Prireto.Common.Core.Extensions
                 // then keeps at most 15 significant digits of the double.
                 if (string.Compare(aValueType, "System.Double", true) == 0)
                 {
-                    string aValue1 = row[index].ToString();
-                    if (string.IsNullOrEmpty(aValue1))
+                    string aDoubleValue = row[index].ToString();
+                    if (string.IsNullOrEmpty(aDoubleValue))
                     {
                         return null;
                     }
 
-                    if (aValue1.ToLower() == "null")
+                    if (aDoubleValue.ToLower() == "null")
                     {
                         return null;
                     }
 
-                    double amountDec;
-                    if (double.TryParse(aValue1, out amountDec))
+                    double doubleAmount;
+                    if (double.TryParse(aDoubleValue, out doubleAmount))
                     {
-                        return Convert.ToDecimal(amountDec);
+                        return Convert.ToDecimal(doubleAmount);
                     }
                     else
                     {
-                        Log.Warning($"columnKey[{{columnKey}}] of type[{{columnType}}] cannot be converted to a decimal.  Its string value is [{{rowValue}}].  Using the default value.", columnKey, aValueType, aValue1);
+                        Log.Warning($"columnKey[{{columnKey}}] of type[{{columnType}}] cannot be converted to a decimal.  Its string value is [{{rowValue}}].  Using the default value.", columnKey, aValueType, aDoubleValue);
 
                         return null;
                     }

@@ -100,10 +100,10 @@ public static class DateTimeExtensions
         }
 
         var minutesDifference = 30 - (dateTime.Minute % 30);
-        var next10Time = dateTime.AddMinutes(minutesDifference);
-        next10Time = next10Time.AddSeconds(-next10Time.Second).AddMilliseconds(-next10Time.Millisecond);
+        var next30Time = dateTime.AddMinutes(minutesDifference);
+        next30Time = next30Time.AddSeconds(-next30Time.Second).AddMilliseconds(-next30Time.Millisecond);
 
-        return next10Time;
+        return next30Time;
     }
     
     /// <summary>
@@ -527,8 +527,8 @@ public static class DateTimeExtensions
     public static DateTime EndOfMonth(this DateTime date)
     {
         // AddMonths clamps the day, so Jan 31 becomes Feb 28 or 29 before the day is reset to 1.
-        var firstDayOfMonth = date.AddMonths(1);
-        var firstDayNextMonth = new DateTime(firstDayOfMonth.Year, firstDayOfMonth.Month, 1);
+        var dateNextMonth = date.AddMonths(1);
+        var firstDayNextMonth = new DateTime(dateNextMonth.Year, dateNextMonth.Month, 1);
         // Returns midnight of the last day, so times later that day are after it.
         return firstDayNextMonth.AddDays(-1);
     }
@@ -576,9 +576,9 @@ public static class DateTimeExtensions
     {
         workDate = workDate.Date;
 
-        // EndOfWeek here ends on Saturday, whatever the variable name says.
-        var sunday = workDate.EndOfWeek();
-        return workDate == sunday;
+        // EndOfWeek here ends on Saturday.
+        var endOfWeek = workDate.EndOfWeek();
+        return workDate == endOfWeek;
     }
 
     public static bool IsEndOfMonth(this DateTime workDate)
@@ -604,11 +604,11 @@ public static class DateTimeExtensions
         // Adding 0.5 then truncating rounds half up; e.g. 10:07:30 with 15 minutes is 607.5 / 15 +
         // 0.5 = 41.0, giving 615 minutes, 10:15. roundingMinutes of 0 gives infinity and an
         // unusable cast.
-        var roundTicks = (int) (Math.Truncate(timeSpan.TotalMinutes / roundingMinutes + 0.5) * roundingMinutes);
+        var roundedMinutes = (int) (Math.Truncate(timeSpan.TotalMinutes / roundingMinutes + 0.5) * roundingMinutes);
 
         var returnDate = new DateTime(date.Year, date.Month, date.Day);
         // A time near midnight can round into the next day.
-        returnDate = returnDate.AddMinutes(roundTicks);
+        returnDate = returnDate.AddMinutes(roundedMinutes);
 
         return returnDate;
     }

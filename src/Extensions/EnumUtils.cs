@@ -121,11 +121,11 @@ public static class EnumUtils
     /// <returns>The constructed DropdownResponse</returns>
     private static DropdownResponse GetDropdownItem<TEnum>(TEnum enumValue, string category, bool hasNameField = false) where TEnum : Enum
     {
-        var value = enumValue.ToString();
+        var label = enumValue.ToString();
         // Only enums that are int-backed can be boxed and unboxed to int; any other underlying
         // type throws InvalidCastException here.
-        var label = (int)(object)enumValue;
-        var item = new DropdownResponse { Category = category, Value = label, Label = value };
+        var value = (int)(object)enumValue;
+        var item = new DropdownResponse { Category = category, Value = value, Label = label };
 
         if (hasNameField)
         {

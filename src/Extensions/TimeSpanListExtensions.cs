@@ -22,10 +22,10 @@ namespace Prireto.Common.Core.Extensions
 
             // Sums TotalMilliseconds, not ticks, so fractions survive: 1.5 ms and 2.5 ms give 4.0,
             // and an average of 2.0.
-            double sumOfTicks = timeSpans.Sum(ts => ts.TotalMilliseconds);
+            double sumOfMilliseconds = timeSpans.Sum(ts => ts.TotalMilliseconds);
 
             // Calculate the average
-            double average = sumOfTicks / timeSpans.Count();
+            double average = sumOfMilliseconds / timeSpans.Count();
 
             // Return the average directly as double
             return average;

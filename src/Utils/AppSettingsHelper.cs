@@ -22,12 +22,12 @@ public static class AppSettingsHelper
         // The container also supplies FileName and AppSettingsDir, which are reused below so error
         // messages point at the configuration file that was read.
         var container = ConfigurationHelper.GetContainer();
-        var builder = container.ConfigurationRoot;
+        var configuration = container.ConfigurationRoot;
 
         var settings = new AppSettings();
 
         const string sectionName = "Application";
-        var sections = builder.GetSection(sectionName);
+        var sections = configuration.GetSection(sectionName);
 
         if (sections == null)
         {

@@ -343,9 +343,9 @@ public static class FileHelper
         if (dirInfo == null) return;
         var files = from file in dirInfo.GetFiles("*.*", SearchOption.AllDirectories)
                     where file.Extension == extension
-                    select new { file, test = (DateTime.Now - file.CreationTime) }
+                    select new { file, age = (DateTime.Now - file.CreationTime) }
                     into c
-                    where c.test.CompareTo(retain) > 0
+                    where c.age.CompareTo(retain) > 0
                     select c.file;
         foreach (var file in files)
         {
