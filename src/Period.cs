@@ -97,8 +97,7 @@ public class Period
     public override string ToString()
     {
         // Same format for both ends; seconds are dropped.
-        string closingString = Start.ToString("yyyyMMddTHH:mm") + "-" + End.ToString("yyyyMMddTHH:mm");
-        return closingString;
+        return Start.ToString("yyyyMMddTHH:mm") + "-" + End.ToString("yyyyMMddTHH:mm");
     }
 
     public double TotalMinutes

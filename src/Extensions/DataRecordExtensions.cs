@@ -243,7 +243,7 @@ public static class DataRecordExtensions
         try
         {
             var i = record.GetOrdinal(columnName);
-            return record.IsDBNull(i) ? (double?)null : record.GetDouble(i);
+            return record.IsDBNull(i) ? null : record.GetDouble(i);
         }
         catch (IndexOutOfRangeException)
         {

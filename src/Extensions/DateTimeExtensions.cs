@@ -235,7 +235,7 @@ public static class DateTimeExtensions
     /// </summary>
     public static DateTime? ToNullableDateTime(this DateTime date)
     {
-        return date == DateTime.MinValue ? (DateTime?)null : date;
+        return date == DateTime.MinValue ? null : date;
     }
 
     /// <summary>
@@ -733,8 +733,7 @@ public static class DateTimeExtensions
     public static DateTime EndOfQuarter(this DateTime date)
     {
         var year = date.Year;
-        int month;
-        month = date.Month;
+        var month = date.Month;
         if (month > 0 && month < 4)
         {
             month = 3;

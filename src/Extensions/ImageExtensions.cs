@@ -49,10 +49,6 @@ public static class ImageExtensions
                 // attempts drives quality: 75, 65, 55, 45, 35, then clamped to 30 at attempts 5.
                 int attempts = 0;
 
-                // Generate thumbnail name
-                thumbnailFileName = string.Empty;
-                thumbnailPath = string.Empty;
-
                 do
                 {
                     // Calculate dimensions maintaining aspect ratio
@@ -62,12 +58,12 @@ public static class ImageExtensions
                     if (image.Width > image.Height)
                     {
                         newWidth = maxDimension;
-                        newHeight = (int)((double)image.Height / (double)image.Width * maxDimension);
+                        newHeight = (int)((double)image.Height / image.Width * maxDimension);
                     }
                     else
                     {
                         newHeight = maxDimension;
-                        newWidth = (int)((double)image.Width / (double)image.Height * maxDimension);
+                        newWidth = (int)((double)image.Width / image.Height * maxDimension);
                     }
 
                     using (var resizedImage = image.Clone(x => x.Resize(new ResizeOptions

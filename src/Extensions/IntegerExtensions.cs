@@ -16,7 +16,7 @@ public static class IntegerExtensions
     public static int? ToNullableInt(this int value)
     {
         // int.MinValue is treated as the no-value marker.
-        return value == int.MinValue ? (int?)null : value;
+        return value == int.MinValue ? null : value;
     }
 
     /// <summary>

@@ -753,7 +753,7 @@ namespace Prireto.Common.Core.Extensions
         // Parse throws FormatException on bad text, which gives null below.
         result = DateTime.Parse(dateTimeStr, CultureInfo.InvariantCulture);
       }
-      catch (FormatException f)
+      catch (FormatException)
       {
         Serilog.Log.Logger.Warning("StringExtensions.ConvertToNullableDateTime. Invalid string [{dateTimeStr}].", dateTimeStr);
 
@@ -780,10 +780,9 @@ namespace Prireto.Common.Core.Extensions
 
       try
       {
-        var dateTime = DateTime.ParseExact(dateTimeStr, format, CultureInfo.InvariantCulture);
-        result = dateTime;
+        result = DateTime.ParseExact(dateTimeStr, format, CultureInfo.InvariantCulture);
       }
-      catch (FormatException f)
+      catch (FormatException)
       {
         Serilog.Log.Logger.Warning("StringExtensions.ConvertToNullableDateTime. Invalid string [{dateTimeStr}] for format[{dateTimeFormat}].", dateTimeStr, format);
 
@@ -813,7 +812,7 @@ namespace Prireto.Common.Core.Extensions
       {
         result = DateTime.ParseExact(dateTimeStr, format, CultureInfo.InvariantCulture);
       }
-      catch (FormatException f)
+      catch (FormatException)
       {
         Serilog.Log.Logger.Warning("StringExtensions.ConvertToDateTime. Invalid string [{dateTimeStr}] for format[{dateTimeFormat}].", dateTimeStr, format);
       }

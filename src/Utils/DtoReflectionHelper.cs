@@ -129,7 +129,7 @@ public static class DtoReflectionHelper
                         object? value = sourcePropertyInfo.GetValue(source);
                         // The raw value is written first and then overwritten with the UTC-kind
                         // value below, so the target sees the property set twice.
-                        propInfo.SetValue(target, value ?? null);
+                        propInfo.SetValue(target, value);
                         if(setKindUtc && propInfo.PropertyType == typeof(DateTime) && value is DateTime)
                         {
                             DateTime v = (DateTime)value;
@@ -331,8 +331,7 @@ public static class DtoReflectionHelper
         var objPropValue = objPropInfo.GetValue(target);
         // Returns false when either object lacks the property. GetProperty with no binding flags
         // also finds static members and throws AmbiguousMatchException on duplicate names.
-        var property = CompareHelper.CompareEqual(srcPropValue, objPropValue);
-        return property;
+        return CompareHelper.CompareEqual(srcPropValue, objPropValue);
     }
 
     /// <summary>

@@ -56,11 +56,6 @@ namespace Prireto.Common.Core.Utils
         public static TimeZoneInfo GetInfoByStandardName(string standardName)
         {
             var timeZone = TimeZones.FirstOrDefault(x => string.Compare(x.StandardName, standardName, StringComparison.InvariantCultureIgnoreCase) == 0);
-            if (timeZone == null)
-            {
-                timeZone = null;
-            }
-
             return timeZone;
         }
 
@@ -71,11 +66,6 @@ namespace Prireto.Common.Core.Utils
         public static TimeZoneInfo GetInfoByDisplayName(string displayName)
         {
             var timeZone = TimeZones.FirstOrDefault(x => string.Compare(x.DisplayName, displayName, StringComparison.InvariantCultureIgnoreCase) == 0);
-            if (timeZone == null)
-            {
-                timeZone = null;
-            }
-
             return timeZone;
         }
 

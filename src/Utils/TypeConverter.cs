@@ -19,7 +19,7 @@ namespace Prireto.Common.Core.Utils
             DateTime dt = GetIsoStringToDateTime(isoDateStr);
             // MinValue doubles as the failure sentinel, so a genuine 0001-01-01 input also returns
             // null.
-            return dt == DateTime.MinValue ? null : (DateTime?)dt;
+            return dt == DateTime.MinValue ? null : dt;
         }
 
         /// <summary>
@@ -34,11 +34,11 @@ namespace Prireto.Common.Core.Utils
         /// </summary>
         private static readonly Dictionary<Type, object> FMinValues = new Dictionary<Type, object>()
             { {typeof(string), ""},
-              {typeof(Int16), (Int16)Int16.MinValue},
-              {typeof(Int32), (Int32)Int32.MinValue},
-              {typeof(Int64), (Int64)Int64.MinValue},
-              {typeof(Single), (Single)Single.MinValue},
-              {typeof(Decimal), (Decimal)Decimal.MinValue},
+              {typeof(Int16), Int16.MinValue},
+              {typeof(Int32), Int32.MinValue},
+              {typeof(Int64), Int64.MinValue},
+              {typeof(Single), Single.MinValue},
+              {typeof(Decimal), Decimal.MinValue},
               {typeof(DateTime), DateTime.MinValue},
             };
 
@@ -153,14 +153,9 @@ namespace Prireto.Common.Core.Utils
         /// </summary>
         public static object GetDefaultEnumValue(Type enumType)
         {
-            var   result = Enum.GetNames(enumType)
+            var result = Enum.GetNames(enumType)
                 .Select(name => Enum.Parse(enumType, name))
                 .FirstOrDefault();
-
-            if (result == null)
-            {
-                result = null;
-            }
 
             return result;
         }
@@ -646,7 +641,6 @@ namespace Prireto.Common.Core.Utils
 
             if (IsEmptyOrMinValue(value)) { return ""; }
 
-            var type = Nullable.GetUnderlyingType(value.GetType()) ?? value.GetType();
             var result = "";
             if (value is byte[] bytes)
             {
