@@ -110,9 +110,9 @@ namespace Prireto.Common.Core.Utils
         {
             // Throws ArgumentException when the text cannot be parsed; numeric strings are
             // accepted.
-            if (Enum.TryParse(value, true, out TEnum g))
+            if (Enum.TryParse(value, true, out TEnum parsedValue))
             {
-                return g;
+                return parsedValue;
             }
 
             throw new ArgumentException("Cannot parse string [" + value + "] to enum type " + typeof(TEnum).FullName);
